@@ -24,6 +24,8 @@ public class WaterFlow : MonoBehaviour
         left = this.transform.Find("rayCaster").gameObject.transform.Find("left");
         right = this.transform.Find("rayCaster").gameObject.transform.Find("right");
         temp = new List<GameObject>();
+        // Every 10 s all water is cleared, and it then flows out again from the source.
+        Invoke("Refresh", 10);
     }
 
     private void Update()
