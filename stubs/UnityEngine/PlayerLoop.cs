@@ -11,14 +11,14 @@ namespace UnityEngine
         /// <summary>Stand-in only: whether the host holds the left button down.</summary>
         public static bool mouseHeld;
         internal static bool wasHeld;
-        internal static readonly HashSet<string> keys = new HashSet<string>(), pressed = new HashSet<string>();
+        internal static readonly HashSet<string> pressed = new HashSet<string>();
 
         public static bool GetMouseButtonDown(int button) => button == 0 && mouseHeld && !wasHeld;
 
         public static bool GetKeyDown(string name) => pressed.Contains(name);
 
         /// <summary>Stand-in only: the key counts as pressed on the next frame.</summary>
-        public static void PressKey(string name) => keys.Add(name);
+        public static void PressKey(string name) => pressed.Add(name);
     }
 
     public static class Time
@@ -52,7 +52,6 @@ namespace UnityEngine
             objects.Clear();
             behaviours.Clear();
             invokes.Clear();
-            Input.keys.Clear();
             Input.pressed.Clear();
             Input.mouseHeld = Input.wasHeld = paused = false;
             Time.deltaTime = Time.timeSinceLevelLoad = 0;
@@ -65,8 +64,6 @@ namespace UnityEngine
             {
                 Time.deltaTime = 1f / 60;
                 Time.timeSinceLevelLoad += Time.deltaTime;
-                Input.pressed.UnionWith(Input.keys);
-                Input.keys.Clear();
 
                 foreach (var b in Live(false))
                 {
