@@ -127,6 +127,20 @@ public class WaterTests
     }
 
     [Fact]
+    public void TheSourceFeedsAControllerPieceBelowItOrAhead()
+    {
+        Level.Board();
+        Level.Source(1.9f, 0.5f);
+        Level.Source(-0.1f, -0.5f);
+        var below = Level.Piece("stream straight", 1.5f, 0.5f, true);
+        var ahead = Level.Piece("stream straight", -0.5f, 0.5f, true);
+        PlayerLoop.Frame(2);
+        Assert.True(below.GetComponent<WaterFlowController>().activated);
+        Assert.True(ahead.GetComponent<WaterFlowController>().activated);
+        Assert.True(Level.Wet(below));
+    }
+
+    [Fact]
     public void ALiftedControllerPiecePassesNoWater()
     {
         var (first, _, _) = Level.Example(true);
