@@ -13,16 +13,16 @@ public class MeshAnimator : MonoBehaviour
     public GameObject waterSplash;
     public float AnimatingSpeed = 0.001f;
     private float lastTime;
-    private int i;
+    private int meshIndex;
 
     private void Start()
     {
         meshFilter = GetComponent<MeshFilter>();
-        i = 0;
+        meshIndex = 0;
     }
 
     private void OnEnable() {
-        i = 0;
+        meshIndex = 0;
     }
 
     private void LateUpdate()
@@ -31,9 +31,9 @@ public class MeshAnimator : MonoBehaviour
         if (Time.timeSinceLevelLoad > lastTime + AnimatingSpeed)
         {
             lastTime = Time.timeSinceLevelLoad;
-            if(i < meshCollectionLoop.Count) {
-                meshFilter.sharedMesh = meshCollectionLoop[i];
-                i++;
+            if(meshIndex < meshCollectionLoop.Count) {
+                meshFilter.sharedMesh = meshCollectionLoop[meshIndex];
+                meshIndex++;
             }
         }
     }

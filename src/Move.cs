@@ -53,8 +53,8 @@ public class Move : MonoBehaviour
                 touchPos = new Vector3(Input.mousePosition.x, Input.mousePosition.y * 3, 10);
                 touchPos = Camera.main.ScreenToWorldPoint(touchPos);
                 // The piece is lifted to y = 3 and eased toward the cursor at 10 units per second.
-                Vector3 temp = new Vector3(touchPos.x, 3, touchPos.z) + new Vector3(offset.x, 0, offset.z);
-                transform.position = Vector3.MoveTowards(transform.position, temp, Time.deltaTime * 10);
+                Vector3 desiredPos = new Vector3(touchPos.x, 3, touchPos.z) + new Vector3(offset.x, 0, offset.z);
+                transform.position = Vector3.MoveTowards(transform.position, desiredPos, Time.deltaTime * 10);
                 // Keeps x and z inside [-1.5, 2.5], the board's extent.
                 if (transform.position.x > 2.5f)
                     transform.position = new Vector3(2.5f, transform.position.y, transform.position.z);
@@ -69,7 +69,7 @@ public class Move : MonoBehaviour
                     waterFlow.activated = false;
                 grounded = false;
                 // The drop target only updates once the piece is within 0.5 of the cursor target.
-                if (Vector3.Distance(transform.position, temp) <= 0.5f)
+                if (Vector3.Distance(transform.position, desiredPos) <= 0.5f)
                     Bottom();
             }
         }
